@@ -1,0 +1,12 @@
+namespace DefaultNamespace
+{
+    /// <summary>
+    /// Unsimulated marks a node not yet evaluated.
+    /// </summary>
+    public enum NodeState
+    {
+        On,
+        Off,
+        Unsimulated
+    }
+}
