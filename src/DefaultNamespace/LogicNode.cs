@@ -37,8 +37,8 @@ namespace DefaultNamespace
                 case LogicTypes.XOR:
                     Xor();
                     break;
-                // INVERT falls through with no state change and no propagation.
                 case LogicTypes.INVERT:
+                    Invert();
                     break;
             }
         }
@@ -89,6 +89,21 @@ namespace DefaultNamespace
             }
             
             NodeState newNodeState = alteredNodes == 1 ? NodeState.On : NodeState.Off;
+            SetInfo(newNodeState);
+            base.Evaluate(newNodeState);
+        }
+
+        private void Invert()
+        {
+            NodeState newNodeState = NodeState.On;
+            foreach (Node node in _inputs)
+            {
+                if (node.GetNodeState() == NodeState.On)
+                    newNodeState = NodeState.Off;
+                if (node.GetNodeState() == NodeState.Unsimulated)
+                    return;
+            }
+            
             SetInfo(newNodeState);
             base.Evaluate(newNodeState);
         }
