@@ -173,7 +173,8 @@ namespace Tests
             Assert.Equal(37.5f, Play.Find<Camera>("Main Camera").fieldOfView, 2);
             Engine.Find("Main Camera").transform.position += new Vector3(5, 0, 0);
             Play.Run("wait 3.25");
-            Assert.Equal(5, Engine.Find("Background").transform.position.x, 1);
+            Vector3 background = Engine.Find("Background").transform.position;
+            Assert.Equal((5, 30), (System.Math.Round(background.x, 1), System.Math.Round(background.z, 1)));
             Transform cupcake = Engine.Find("Cupcake").transform;
             float scale = cupcake.localScale.y;
             Play.Run("wait 0.5");
