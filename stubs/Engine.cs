@@ -327,12 +327,11 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex;
-        public string name;
     }
 
     public static class SceneManager
     {
-        public static Scene GetActiveScene() => new Scene { buildIndex = Engine.ActiveScene, name = Engine.Scenes[Engine.ActiveScene].name };
+        public static Scene GetActiveScene() => new Scene { buildIndex = Engine.ActiveScene };
 
         /// <summary>Takes effect at the start of the next frame; a scene not in the list is refused.</summary>
         public static void LoadScene(int sceneBuildIndex)
