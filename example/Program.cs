@@ -74,9 +74,7 @@ namespace Example
         static void Set(string name, string component, string field, string value)
         {
             var target = Named(name)?.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == component);
-            FieldInfo f = null;
-            for (var t = target?.GetType(); f == null && t != null; t = t.BaseType)
-                f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            FieldInfo f = Scenes.FieldOf(target, field);
             if (f == null) { Console.WriteLine($"No field {component}.{field} on {name}"); return; }
             f.SetValue(target, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture));
         }

@@ -269,12 +269,16 @@ namespace Example
             return c;
         }
 
-        static FieldInfo Field(object target, string name)
+        /// <summary>A field of the object's type or its bases, private ones too; null where there is none.</summary>
+        public static FieldInfo FieldOf(object target, string name)
         {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
+            for (var t = target?.GetType(); t != null; t = t.BaseType)
                 if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) return f;
-            throw new ArgumentException($"{target.GetType().Name} has no field {name}");
+            return null;
         }
+
+        static FieldInfo Field(object target, string name) =>
+            FieldOf(target, name) ?? throw new ArgumentException($"{target.GetType().Name} has no field {name}");
 
         static object Get(object target, string name) => Field(target, name).GetValue(target);
 

@@ -48,7 +48,7 @@ namespace UnityEngine
             loading = true;
             try { Scenes[index].build(); }
             finally { loading = false; }
-            foreach (var g in objects.ToList()) Activated(g);
+            foreach (var g in objects.Where(g => g.transform.parent == null).ToList()) Activated(g);
         }
 
         internal static void Request(int index) => pending = index;

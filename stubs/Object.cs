@@ -46,7 +46,7 @@ namespace UnityEngine
             root.transform.position = position;
             root.transform.rotation = rotation;
             foreach (var g in all) Engine.Add((GameObject)map[g]);
-            foreach (var g in all) Engine.Activated((GameObject)map[g]);
+            Engine.Activated(root);
             return (T)map[original];
         }
 

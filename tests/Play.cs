@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using DefaultNamespace;
 using Example;
 using UnityEngine;
@@ -41,13 +40,7 @@ namespace Tests
 
         public static T Find<T>(string name) => Engine.Find(name).GetComponent<T>();
 
-        public static T Get<T>(object target, string field)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-                if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
-                    return (T)f.GetValue(target);
-            throw new ArgumentException(field);
-        }
+        public static T Get<T>(object target, string field) => (T)Scenes.FieldOf(target, field).GetValue(target);
 
         public static string States(Timeline timeline) => string.Concat(timeline.onOffStates.ConvertAll(b => b ? '1' : '0'));
     }
