@@ -61,7 +61,8 @@ namespace Example
             var wheel = Go("Wheel", power.transform);
             Add<GeneratorWheelAnimation>(wheel, "_speed", 5f, "_activeMat", on, "_inactiveMat", off, "_meshRenderer", Rend(wheel, plain, off));
             var wire = Go("Wire", power.transform, 1, 0, 0);
-            Add<WireVisuals>(wire, "_meshRenderer", Rend(wire, plain, Mat("Wire", Color.white)), "_meshFilter", Filter(wire, "Wire"));
+            var wireVisuals = Add<WireVisuals>(wire, "_meshRenderer", Rend(wire, plain, Mat("Wire", Color.white)), "_meshFilter", Filter(wire, "Wire"));
+            Listen(powerNode, "_onActivate", () => wireVisuals.SetActive(true));
 
             var switch1 = Switch("Switch1", -4, 2, new int[0], false, on, off, plain);
             var switch2 = Switch("Switch2", -4, -2, preset, true, on, off, plain);

@@ -57,6 +57,7 @@ namespace Tests
             Assert.True(Engine.Find("ULArm").GetComponentInChildren<RoboArm>().toggle);
             Assert.False(Engine.Find("LRArm").GetComponentInChildren<RoboArm>().toggle);
             Assert.Equal(Engine.Find("ULArm/EndTarget").transform.position.x, Engine.Find("ULArm/Arm").transform.position.x, 1);
+            Assert.Contains("_Active=1", Play.Find<MeshRenderer>("PowerNode/Wire").sharedMaterials[1].ToString());
 
             log = Play.Run("click StartStop", "wait 2");
             Assert.DoesNotContain("Tick", log);
