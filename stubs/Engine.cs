@@ -192,9 +192,9 @@ namespace UnityEngine
         /// <summary>Serialized UnityEvent, List and array fields are never null.</summary>
         internal static void FillSerialized(Component c)
         {
-            foreach (var f in Fields(c.GetType()))
+            foreach (var f in SerializedFields(c.GetType()))
             {
-                if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
+                if (f.GetValue(c) != null) continue;
                 Type t = f.FieldType;
                 if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
                 else if (typeof(Events.UnityEventBase).IsAssignableFrom(t) || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
@@ -207,6 +207,10 @@ namespace UnityEngine
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(All | BindingFlags.DeclaredOnly)) yield return f;
         }
+
+        /// <summary>The fields Unity serializes: public ones and those marked SerializeField.</summary>
+        internal static IEnumerable<FieldInfo> SerializedFields(Type type) =>
+            Fields(type).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 
         /// <summary>Points a clone's references at the clones of the originals; lists and arrays are copied.</summary>
         internal static void Remap(object copy, Dictionary<object, object> map)

@@ -132,7 +132,7 @@ namespace UnityEditor
         public static void CreateAsset(UnityEngine.Object asset, string path)
         {
             var text = new StringBuilder($"{asset.GetType().Name}:\n  m_Name: {Path.GetFileNameWithoutExtension(path)}\n");
-            foreach (var f in Engine.Fields(asset.GetType()).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+            foreach (var f in Engine.SerializedFields(asset.GetType()))
             {
                 object value = f.GetValue(asset);
                 if (value is System.Collections.IEnumerable items && value is not string)
