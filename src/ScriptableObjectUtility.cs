@@ -13,6 +13,8 @@ public static class ScriptableObjectUtility
     public static void CreateAsset<T>(T asset = null) where T : ScriptableObject
     {
 #if UNITY_EDITOR
+        if (asset == null)
+            asset = ScriptableObject.CreateInstance<T>();
         var path = AssetDatabase.GetAssetPath(Selection.activeObject);
         if (path == "")
         {

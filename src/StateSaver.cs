@@ -28,7 +28,7 @@ public class StateSaver
 
     public void Reset()
     {
-        nodeStateStructs = null;
+        nodeStateStructs = new List<NodeStateStruct[]>();
         nodeTmpCounter = 0;
     }
 

@@ -50,7 +50,9 @@ public class Timeline : MonoBehaviour
     {
         _tickManager = FindObjectOfType<TickManager>();
         ResetTimeline();
-        InitTimeLine();
+        // ResetTimeline already builds the indicators when it clears the states.
+        if (!resetAtStart)
+            InitTimeLine();
     }
 
     void InitTimeLine()
@@ -94,8 +96,8 @@ public class Timeline : MonoBehaviour
     public void SafeSolution()
     {
         LevelSolution asset = ScriptableObject.CreateInstance<LevelSolution>();
-        // The asset takes the list reference, not a copy.
-        asset.solutionSequence = onOffStates;
+        // The asset takes a copy, so later resets and states leave the saved solution as it is.
+        asset.solutionSequence = new List<bool>(onOffStates);
 
         ScriptableObjectUtility.CreateAsset<LevelSolution>(asset);
     }

@@ -39,6 +39,7 @@ namespace Tests
             Assert.Single(switch1._timeIntervals);
             Assert.Equal(-20, camera.position.z, 3);
             Assert.Null(Engine.Find("Blocker"));
+            Object.FindObjectOfType<TimeSwitchStateHandler>().SwitchState(null);
 
             Play.Run("click Switch2", "wait 1", "click TurnCounterClockwise", "click Blocker", "wait 1");
             Assert.Equal(new[] { 1, 3, 5, 7 }, Play.Find<TimeSwitchNode>("Switch2")._timeIntervals.Select(i => i.Start));
@@ -208,6 +209,11 @@ namespace Tests
             if (Directory.Exists("Assets")) Directory.Delete("Assets", true);
             Play.Run("set Result1 Timeline safeSolution true", "wait 0.1");
             Assert.Contains("solutionSequence:\n  - 1\n  - 0\n  - 1\n", File.ReadAllText("Assets/New LevelSolution.asset"));
+            var saved = (LevelSolution)UnityEditor.Selection.activeObject;
+            Play.Run("R", "wait 0.1");
+            Assert.Equal(new[] { true, false, true }, saved.solutionSequence);
+            ScriptableObjectUtility.CreateAsset<LevelSolution>();
+            Assert.Equal(2, Directory.GetFiles("Assets").Length);
         }
     }
 }

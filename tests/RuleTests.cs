@@ -106,6 +106,9 @@ namespace Tests
             Assert.Contains("Please dont repeat", Play.Capture(() => single.SaveTick(0, gate, Off)));
             single.ApplyTick(0);
             Assert.Equal(Off, gate.NodeState);
+            single.Reset();
+            single.SaveTick(0, gate, On);
+            Assert.Equal(1, single.GetTickCount());
         }
 
         [Fact]
@@ -127,6 +130,7 @@ namespace Tests
             var timeline = Play.Find<Timeline>("Result0");
             var shown = Play.Get<List<GameObject>>(timeline, "spawnedIndicators");
             string Window() => string.Concat(shown.Select(g => g.name.StartsWith("On") ? '1' : g.name.StartsWith("Off") ? '0' : '-'));
+            Assert.Equal("-------", Window());
             timeline.ResetTimeline();
             Assert.Equal("-------", Window());
             timeline.AddState(true);

@@ -126,8 +126,8 @@ namespace DefaultNamespace
             for (int i = 0; i < _timeSwitchNode._timeIntervals.Count; i++)
             {
                 TimeInterval t = _timeSwitchNode._timeIntervals[i];
-                // The forward shift wraps the same way; with 8 segments, [7,8) gives Start 0, End
-                // 0, which is left unchanged as an empty interval.
+                // The forward shift wraps the same way; with 8 segments, [6,7) gives Start 7, End
+                // 0, which the check turns into [7,8).
                 t.Start = (t.Start + 1) % _intervals.Length;
                 t.End = (t.End + 1) % _intervals.Length;
                 if (t.Start > t.End)

@@ -55,6 +55,8 @@ namespace DefaultNamespace
             {
                 mats[1] = _inActive;
                 _meshRendererInput.materials = mats;
+                mats2[1] = _inActive;
+                _meshRendererOutput.materials = mats2;
                 base.Evaluate(NodeState.Off);
                 return;
             }

@@ -19,9 +19,9 @@ namespace DefaultNamespace
             {
                 _currentState?.Deactivate();
 
-                _currentState = _currentState.GetComponentInChildren<TimeSwitchNothingState>();
+                _currentState = _currentState?.GetComponentInChildren<TimeSwitchNothingState>();
 
-                _currentState.Activate();
+                _currentState?.Activate();
 
                 _currentState = null;
 
