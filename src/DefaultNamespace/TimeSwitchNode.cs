@@ -55,8 +55,7 @@ namespace DefaultNamespace
             {
                 mats[1] = _inActive;
                 _meshRendererInput.materials = mats;
-                mats2[1] = _inActive;
-                _meshRendererOutput.materials = mats2;
+                SetInfoOutputs(NodeState.Off);
                 base.Evaluate(NodeState.Off);
                 return;
             }
