@@ -40,7 +40,7 @@ namespace DefaultNamespace
             {
                 for (int i = 0; i < _intervals.Length; i++)
                 {
-                    GameObject @interval = _intervals[i];
+                    GameObject interval = _intervals[i];
 
                     EventTrigger.Entry entry = new EventTrigger.Entry()
                         { eventID = EventTriggerType.PointerDown };
