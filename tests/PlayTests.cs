@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>One test a job, played through the example's scenes with the player's inputs.</summary>
-    public class JobTests
+    /// <summary>What a player does, played through the example's scenes with the player's inputs.</summary>
+    public class PlayTests
     {
         static TickManager Ticks => Object.FindObjectOfType<TickManager>();
 

@@ -8,7 +8,7 @@ using static DefaultNamespace.NodeState;
 
 namespace Tests
 {
-    /// <summary>The rules the jobs rest on, on level one's own objects.</summary>
+    /// <summary>The rules that play rests on, on level one's own objects.</summary>
     public class RuleTests
     {
         public RuleTests()
