@@ -271,12 +271,7 @@ namespace Example
         }
 
         /// <summary>A field of the object's type or its bases, private ones too; null where there is none.</summary>
-        public static FieldInfo FieldOf(object target, string name)
-        {
-            for (var t = target?.GetType(); t != null; t = t.BaseType)
-                if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) return f;
-            return null;
-        }
+        public static FieldInfo FieldOf(object target, string name) => Engine.Fields(target?.GetType()).FirstOrDefault(f => f.Name == name);
 
         static FieldInfo Field(object target, string name) =>
             FieldOf(target, name) ?? throw new ArgumentException($"{target.GetType().Name} has no field {name}");

@@ -202,7 +202,8 @@ namespace UnityEngine
             }
         }
 
-        internal static IEnumerable<FieldInfo> Fields(Type type)
+        /// <summary>The instance fields of a type and its bases, private ones too, the most derived first.</summary>
+        public static IEnumerable<FieldInfo> Fields(Type type)
         {
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(All | BindingFlags.DeclaredOnly)) yield return f;
